@@ -237,18 +237,23 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-            Engine.Print("sound started: " + clip.name + ", volume " + volume + ", pitch " + pitch);
+            Print("started", clip, volume);
         }
 
         public void Stop()
         {
             isPlaying = false;
-            Engine.Print("sound stopped: " + clip.name);
+            Print("stopped", clip, volume);
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            Engine.Print("sound started: " + clip.name + ", volume " + volume * volumeScale + ", pitch " + pitch);
+            Print("started", clip, volume * volumeScale);
+        }
+
+        private void Print(string what, AudioClip sound, float soundVolume)
+        {
+            Engine.Print("sound " + what + ": " + sound.name + ", volume " + soundVolume + ", pitch " + pitch);
         }
     }
 
