@@ -68,16 +68,14 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             Time.unscaledDeltaTime = deltaTime;
 
-            foreach (string name in unloads.ToList())
+            foreach (string name in Take(unloads))
             {
                 Unload(name);
             }
-            unloads.Clear();
-            foreach (string name in loads.ToList())
+            foreach (string name in Take(loads))
             {
                 Load(name);
             }
-            loads.Clear();
             foreach (AsyncOperation operation in asyncLoads.FindAll(operation => operation.allowSceneActivation))
             {
                 asyncLoads.Remove(operation);
@@ -107,6 +105,16 @@ namespace UnityEngine
                 }
             }
             Send("LateUpdate");
+        }
+
+        /// <summary>
+        /// Empties the list and returns what it held, so that what is asked for meanwhile waits for the next frame.
+        /// </summary>
+        private static List<string> Take(List<string> list)
+        {
+            List<string> taken = list.ToList();
+            list.Clear();
+            return taken;
         }
 
         internal static void Print(string line)
