@@ -9,7 +9,7 @@ namespace RenreVel {
         }
 
         const float MIN_FPS = 15f;
-        const float MAX_TIMESTEP = 0.06666667f;//(1 / MIN_FPS);
+        const float MAX_TIMESTEP = 1 / MIN_FPS;
         static TimeManager instance;
 
         List<float> groupScales = new List<float>();
@@ -20,7 +20,7 @@ namespace RenreVel {
 
             // One scale per TimeGroup value, read by (int)group, so the list follows enum order.
             // Every group starts at 1.
-            foreach (string i in System.Enum.GetNames(typeof(TimeGroup))) {
+            foreach (string groupName in System.Enum.GetNames(typeof(TimeGroup))) {
                 groupScales.Add(1f);
             }
 
