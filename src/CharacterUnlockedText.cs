@@ -46,10 +46,10 @@ public class CharacterUnlockedText : FSM {
     // After 2 s the text blinks with a 0.3 s period, hidden for the first 0.15 s of each cycle.
     // For example, it is hidden at 2.05 s and shown at 2.2 s.
     if (timeInState > MESSAGE_DISPLAY_TIME - 1) {
-      if ((timeInState - 2) % 0.3f < 0.15f) {
+      if ((timeInState - (MESSAGE_DISPLAY_TIME - 1)) % 0.3f < 0.15f) {
         text.color = new Color(1, 1, 1, 0);
       } else {
-        text.color = new Color(1, 1, 1, 1);
+        text.color = Color.white;
       }
     } else {
       text.color = Color.Lerp(text.color, Color.white, Time.deltaTime * 10);
