@@ -17,10 +17,9 @@ public class SplashScreen : MonoBehaviour
 	IEnumerator Start ()
     {
         // Analytics
-        string name = "Game Start - Desktop";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("platform", Application.platform.ToString());
-        Analytics.CustomEvent(name, parameters);
+        Analytics.CustomEvent("Game Start - Desktop", parameters);
 
 		// Snaps to black first so the three-second fade-in always starts from a black screen.
 		ScreenFadeManager.FadeOutToBlack(0f);

@@ -19,11 +19,9 @@ namespace RenreVel
 			SoundManager.StopAllLoops(0.5f);
 
 			// Custom log
-			string log_name = "Game Start";
-
-			var param_game_start = new System.Collections.Generic.Dictionary<string,object> ();
-			param_game_start.Add ("platform", Application.platform.ToString());
-			UnityEngine.Analytics.Analytics.CustomEvent(log_name,param_game_start);
+			var parameters = new System.Collections.Generic.Dictionary<string,object> ();
+			parameters.Add ("platform", Application.platform.ToString());
+			UnityEngine.Analytics.Analytics.CustomEvent("Game Start",parameters);
 
 			SoundManager.PlayOneShot(music, 1f, 1f);
 
